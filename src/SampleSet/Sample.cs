@@ -1,0 +1,8 @@
+namespace SampleSet {
+	public class Sample { 
+		public int label;
+		public int id;
+		public int xH;
+		public float[] x; 
+	}
+}
