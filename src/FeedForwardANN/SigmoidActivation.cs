@@ -20,8 +20,7 @@ namespace FeedForwardANN
         }
 
         /// <summary>
-        /// Uses the stored output: dy/dx = y*(1-y), so y = 0.5 gives a factor of 0.25. Assigns
-        /// rather than adds, so it overwrites any gradient already on the input.
+        /// Uses the stored output: dy/dx = y*(1-y), so y = 0.5 gives a factor of 0.25.
         /// </summary>
         public override void ComputeGradientBackward(ref double[] wf, ref double[] y, ref double[] dEdy, ref double[] dEdwf)
         {
@@ -29,7 +28,7 @@ namespace FeedForwardANN
             double Temp = dEdy[yIndexOut] * y[yIndexOut] * (1 - y[yIndexOut]);
             int x1Index = cFrom[0];
             // x1 is input to this neuron and it is also output from the lower neuron layer
-            dEdy[x1Index] = Temp;
+            dEdy[x1Index] += Temp;
         }
 
     }
