@@ -435,17 +435,6 @@ namespace FeedForwardANN
 
 
     }
-    public interface INeuron
-    {
-        int wL { get; set; }
-        int wH { get; set; }
-        int[] cFrom { get; set; }
-        int cFromH { get; set; }
-        int yIndexOut { get; set; }
-        void ComputeOutput(ref double[] wf, ref double[] y);
-        void ComputeGradientBackward(ref double[] wf, ref double[] y, ref double[] dEdy, ref double[] dEdwf);
-
-    }
     /// <summary>
     /// A neuron owns the weight slice wL..wH of the shared wf; wf[wL] is the bias and wf[wL+1+k]
     /// weights input cFrom[k].
