@@ -24,13 +24,14 @@ namespace WpfApplication1
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // Clears the output, but nothing is written to it afterwards.
             outputBox.Document.Blocks.Clear();
             QuickPropTraining q = new QuickPropTraining();
 
             bool print = true;
             // Runs all iterations on the UI thread, so the window freezes until training ends.
             q.Training1();
+            if (print)
+                outputBox.AppendText("iter: " + q.iIter + "  min stop-set errors: " + q.minErrors + "  test-set errors: " + q.errorsStopSet);
 
         }
 
