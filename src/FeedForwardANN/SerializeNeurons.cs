@@ -56,8 +56,8 @@ namespace FeedForwardANN
             // open a file to read from the sate of the object
             FileStream fs = new FileStream(fileName, FileMode.Open);
 
-            // The result is only printed; the neurons parameter is never filled.
             List<Neuron> tmpList = (List<Neuron>)nSerializer.Deserialize(fs);
+            neurons.AddRange(tmpList);
 
             // Write the content to console
             nSerializer.Serialize(Console.Out, tmpList);

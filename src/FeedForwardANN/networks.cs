@@ -451,8 +451,6 @@ namespace FeedForwardANN
             }
         }
 
-        public int[] cFrom { get; set; }
-
         int _cFromH;
 
         /// <summary>
@@ -469,6 +467,13 @@ namespace FeedForwardANN
             get { return _cFromH; }
 
         }
+
+        /// <summary>
+        /// Declared after cFromH, so that XmlSerializer reads it after the setter of cFromH has
+        /// reallocated it.
+        /// </summary>
+        public int[] cFrom { get; set; }
+
         public IEnumerable<int> cFromIndex()
         {
             for (int n = 0; n <= this.cFromH; n++)
