@@ -27,7 +27,10 @@ namespace FeedForwardANN.Tests
             return e / samples.Count;
         }
 
-        static void AssertFiniteDifferenceGradient(FeedForwardNetwork net, List<Sample> samples, double[] dEdwf)
+        /// <summary>
+        /// Compares the gradient left in dEdwf with central differences of Error.
+        /// </summary>
+        static void AssertFiniteDifferenceGradient(FeedForwardNetwork net, List<Sample> samples)
         {
             const double h = 1e-6;
             for (int n = 0; n <= net.wH; n++)
@@ -38,7 +41,7 @@ namespace FeedForwardANN.Tests
                 net.wf[n] = w - h;
                 double eMinus = Error(net, samples);
                 net.wf[n] = w;
-                Assert.Equal((ePlus - eMinus) / (2 * h), dEdwf[n], 6);
+                Assert.Equal((ePlus - eMinus) / (2 * h), net.dEdwf[n], 6);
             }
         }
 
@@ -86,7 +89,7 @@ namespace FeedForwardANN.Tests
 
             new QuickPropTraining().ComputeGradient(set, net);
 
-            AssertFiniteDifferenceGradient(net, set.samples, (double[])net.dEdwf.Clone());
+            AssertFiniteDifferenceGradient(net, set.samples);
         }
 
         [Fact]
@@ -141,7 +144,7 @@ namespace FeedForwardANN.Tests
             Assert.Equal(expected, net.y[4], 9);
 
             net.ComputeNetworkGradientBackward(sample.label, true);
-            AssertFiniteDifferenceGradient(net, new List<Sample> { sample }, (double[])net.dEdwf.Clone());
+            AssertFiniteDifferenceGradient(net, new List<Sample> { sample });
         }
 
         static Neuron Connected(Neuron n, int yIndexOut, int wL, params int[] cFrom)
