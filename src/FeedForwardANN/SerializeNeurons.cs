@@ -28,14 +28,13 @@ namespace FeedForwardANN
 
             // create an object of type FileStream to write
             // the serialized data to a file. 
-            FileStream fs = new FileStream(fileName, FileMode.Create);
-
-            // Serialize 'neurons' to file stream. That is, write 
-            // it to the file. 
-            nSerializer.Serialize(fs, neurons);
-
-            // Let's clean up the file stream. 
-            fs.Close();
+            // The using block closes it, also when Serialize throws.
+            using (FileStream fs = new FileStream(fileName, FileMode.Create))
+            {
+                // Serialize 'neurons' to file stream. That is, write 
+                // it to the file. 
+                nSerializer.Serialize(fs, neurons);
+            }
         }
 
 
@@ -54,9 +53,11 @@ namespace FeedForwardANN
             XmlSerializer nSerializer = new XmlSerializer(typeof(List<Neuron>), types);
 
             // open a file to read from the sate of the object
-            FileStream fs = new FileStream(fileName, FileMode.Open);
-
-            List<Neuron> tmpList = (List<Neuron>)nSerializer.Deserialize(fs);
+            List<Neuron> tmpList;
+            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            {
+                tmpList = (List<Neuron>)nSerializer.Deserialize(fs);
+            }
             neurons.AddRange(tmpList);
 
             // Write the content to console

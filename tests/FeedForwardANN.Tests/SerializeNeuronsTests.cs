@@ -18,6 +18,8 @@ namespace FeedForwardANN.Tests
                 SerializeNeurons.XmlSerializeNeurons(saved, fileName);
                 Console.SetIn(new StringReader(""));
                 SerializeNeurons.XmlDeserializeNeurons(loaded, fileName);
+                // the loaded file is released again
+                File.Open(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
             }
             finally
             {
