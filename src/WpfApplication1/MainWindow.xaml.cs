@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using System.Threading.Tasks;
 
 using System.Xml.Serialization;
 using FeedForwardANN;
@@ -22,14 +23,14 @@ namespace WpfApplication1
 
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private async void Button_Click(object sender, RoutedEventArgs e)
         {
             outputBox.Document.Blocks.Clear();
             QuickPropTraining q = new QuickPropTraining();
 
             bool print = true;
-            // Runs all iterations on the UI thread, so the window freezes until training ends.
-            q.Training1();
+            // Trains off the UI thread, so the window stays responsive and shows the cleared box.
+            await Task.Run(() => q.Training1());
             if (print)
                 outputBox.AppendText("iter: " + q.iIter + "  min stop-set errors: " + q.minErrors + "  test-set errors: " + q.errorsStopSet);
 
