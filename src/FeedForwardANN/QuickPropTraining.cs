@@ -95,7 +95,10 @@ namespace FeedForwardANN
         public void setQuickpropParameters()
         {
 
-            quickpropParameters = new double[] { cMu, cShrink, cDecay, step };
+            cMu = quickpropParameters[0];
+            cShrink = quickpropParameters[1];
+            cDecay = quickpropParameters[2];
+            step = quickpropParameters[3];
         }
 
         /// <summary>
