@@ -25,7 +25,7 @@ namespace FeedForwardANN
             {
                 _yH = value;
                 y = new double[_yH + 1];
-                dEdy = new double[_yH + 1]; ;
+                dEdy = new double[_yH + 1];
             }
             get { return _yH; }
 
@@ -125,7 +125,7 @@ namespace FeedForwardANN
              // can produce identical weights.
              Random r = new Random();
              foreach (int n in this.wfIndexAll())
-                 this.wf[n] = r.NextDouble() * delta - 0.5 * delta; ;
+                 this.wf[n] = r.NextDouble() * delta - 0.5 * delta;
          }
          public void ZerodEdw()
          {
@@ -202,9 +202,8 @@ namespace FeedForwardANN
          /// </summary>
          public void dEdwfNormalise(int nrSamples)
          {
-             double nr = nrSamples * 1.0;
              foreach (int n in this.wfIndexAll())
-                 this.dEdwf[n] = this.dEdwf[n] / nr;
+                 this.dEdwf[n] = this.dEdwf[n] / nrSamples;
 
          }
 
