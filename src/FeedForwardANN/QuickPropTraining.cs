@@ -129,17 +129,15 @@ namespace FeedForwardANN
         {
             // ffNet -> dEdWOld -> weight update
             ComputeSomeStatisticsForVisualFeedback();
-            // This local hides the field step, so the field is left unchanged.
-            double step = gradStart;
 
             foreach (int iWf in ffNet.wfIndexAll())
             {
                 // dEdwf are summed over all trainingset
-                deltawOld[iWf] = -ffNet.dEdwf[iWf] * step;
+                deltawOld[iWf] = -ffNet.dEdwf[iWf] * gradStart;
                 ffNet.wf[iWf] += deltawOld[iWf];
                 dEdwOld[iWf] = ffNet.dEdwf[iWf];
             }
-            stepOld = step;
+            stepOld = gradStart;
         }
 
         public void AdaptWeightsQuickPropStep()
