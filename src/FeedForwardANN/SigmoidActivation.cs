@@ -25,10 +25,10 @@ namespace FeedForwardANN
         public override void ComputeGradientBackward(ref double[] wf, ref double[] y, ref double[] dEdy, ref double[] dEdwf)
         {
             // dEdy(out) is known and computed backward from next layer nodes.
-            double Temp = dEdy[yIndexOut] * y[yIndexOut] * (1 - y[yIndexOut]);
+            double dEdx = dEdy[yIndexOut] * y[yIndexOut] * (1 - y[yIndexOut]);
             int x1Index = cFrom[0];
             // x1 is input to this neuron and it is also output from the lower neuron layer
-            dEdy[x1Index] += Temp;
+            dEdy[x1Index] += dEdx;
         }
 
     }
