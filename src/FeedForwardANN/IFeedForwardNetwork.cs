@@ -13,39 +13,39 @@ namespace FeedForwardANN
     {
         #region Network Dimension
         /// <summary>
-        /// Number of nodes (including input and output nodes)
+        /// Highest node index (including input and output nodes)
         /// </summary>
         /// 
         int yH { get; set; }
 
         /// <summary>
-        /// Nr of input nodes
+        /// Highest input node index
         /// </summary>
         /// 
         int xH { get; set; }
 
 
         /// <summary>
-        /// Nr of hidden nodes
+        /// Lowest hidden node index
         /// </summary>
         /// 
         int hL { get; }
 
         /// <summary>
-        /// Nr of hidden nodes
+        /// Highest hidden node index
         /// </summary>
         /// 
         int hH { get; set; }
 
 
         /// <summary>
-        /// Nr of output nodes
+        /// Lowest output node index
         /// </summary>
         /// 
         int oL { get; }
 
         /// <summary>
-        /// Nr of output nodes
+        /// Highest output node index
         /// </summary>
         /// 
         int oH { get; }

@@ -5,20 +5,20 @@ namespace FeedForwardANN
 {
     /// <summary>
     /// A node reads its inputs from y by the cFrom indices and writes to y at yIndexOut. Its
-    /// weights are the range in wf starting at wH with length wL.
+    /// weights are the range wL..wH in wf.
     /// </summary>
     public interface INeuron
     {
         #region Weight collection
 
         /// <summary>
-        /// Length of weight section of a node
+        /// wf index to first weight
         /// </summary>
         int wL { get; set; }
 
 
         /// <summary>
-        /// wf index to first weight
+        /// wf index to last weight
         /// </summary>
         int wH { get; set; }
 
